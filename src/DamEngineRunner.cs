@@ -2,6 +2,7 @@ namespace Quarovan.Dam.Application.Live
 {
     using System;
     using System.IO;
+    using System.Linq;
     using Quarovan.Dam.Data;
     using Quarovan.Dam.Data.Assemblers;
     using Quarovan.Dam.Data.DamEngineIo;
@@ -208,17 +209,18 @@ namespace Quarovan.Dam.Application.Live
         }
 
         /// <summary>
-        /// Replaces the selection with a job for every location, so each run calculates all
-        /// locations in the project.
+        /// Replaces the jobs with a job for every location; those named in Filter (comma
+        /// separated), or all when Filter is empty, are set to run.
         /// </summary>
         private void AdaptDamProjectData()
         {
-            // set all locations to run
-            DamProjectData.SelectedLocationJobs.Clear();
+            // set the filtered locations to run
+            var names = (Filter ?? "").Split(',').Select(name => name.Trim());
+            DamProjectData.LocationJobs.Clear();
             foreach (var location in DamProjectData.Locations)
             {
                 var locJob = new LocationJob {Location = location };
-                ((DamJob)locJob).Run = true;
+                ((DamJob)locJob).Run = string.IsNullOrWhiteSpace(Filter) || names.Contains(location.Name);
                 DamProjectData.LocationJobs.Add(locJob);
             }
 

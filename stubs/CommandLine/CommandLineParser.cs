@@ -35,8 +35,8 @@ namespace CommandLine
         internal static IEnumerable<KeyValuePair<PropertyInfo, OptionAttribute>> Of(object options)
         {
             return options.GetType().GetProperties()
-                .Where(p => p.GetCustomAttribute<OptionAttribute>() != null)
-                .Select(p => new KeyValuePair<PropertyInfo, OptionAttribute>(p, p.GetCustomAttribute<OptionAttribute>()));
+                .Select(p => new KeyValuePair<PropertyInfo, OptionAttribute>(p, p.GetCustomAttribute<OptionAttribute>()))
+                .Where(o => o.Value != null);
         }
 
         internal string Names(string dash)

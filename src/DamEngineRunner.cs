@@ -308,7 +308,8 @@ namespace Quarovan.Dam.Application.Live
             this.RunSelectedModels();
 
             // Write the results
-            WriteResultsToFile(this.FewsOutputFile.FullName);
+            if (this.FewsOutputFile != null)
+                WriteResultsToFile(this.FewsOutputFile.FullName);
         }
 
         private void RunSelectedModels()
@@ -457,8 +458,11 @@ namespace Quarovan.Dam.Application.Live
             }
             catch (Exception exception)
             {
-                // Exceptions go to LogManager as fatal engine messages rather than through Logger.
+                // Exceptions go to LogManager as fatal engine messages and, like engine error
+                // messages, are logged with the exception and fail the module.
                 LogManager.Add(new LogMessage(LogMessageType.EngineIndicateFatal, typeof(EngineInterface), string.Format("{0}", exception.Message)));
+                Logger.LogError(exception.Message, exception);
+                hadErrorOrFatal = true;
             }
 
             return !hadErrorOrFatal;

@@ -306,7 +306,8 @@ namespace Quarovan.Dam.Application.Live
             Process();
 
             // Write the results
-            WriteResultsToFile(this.FewsOutputFile.FullName);
+            if (this.FewsOutputFile != null)
+                WriteResultsToFile(this.FewsOutputFile.FullName);
         }
 
         /// <summary>

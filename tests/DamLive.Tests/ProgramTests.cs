@@ -117,6 +117,20 @@ namespace Quarovan.Dam.Application.Live.Tests
         }
 
         [Fact]
+        public void Run_EngineCallThrows_LogsModuleFailureAndHasErrors()
+        {
+            var folder = TestData.CopyExamples();
+            Directory.CreateDirectory(Path.Combine(folder, "EngineOutputFile.xml"));
+            var log = TestData.CaptureLog();
+            var runner = CreateRunner(folder);
+
+            runner.Run();
+
+            Assert.Contains("During the Stability Inside calculation, (some) errors occured, see the output files.", log.Messages());
+            Assert.True(runner.HasErrors);
+        }
+
+        [Fact]
         public void ReadUserSettingsSlipCircleDefinition_SettingsReachTheEngineInput()
         {
             var runner = new DamEngineRunner();

@@ -220,7 +220,7 @@ namespace Quarovan.Dam.Application.Live
             foreach (var location in DamProjectData.Locations)
             {
                 var locJob = new LocationJob {Location = location };
-                ((DamJob)locJob).Run = string.IsNullOrWhiteSpace(Filter) || names.Contains(location.Name);
+                locJob.Run = string.IsNullOrWhiteSpace(Filter) || names.Contains(location.Name);
                 DamProjectData.LocationJobs.Add(locJob);
             }
 
@@ -460,7 +460,7 @@ namespace Quarovan.Dam.Application.Live
             {
                 // Exceptions go to LogManager as fatal engine messages and, like engine error
                 // messages, are logged with the exception and fail the module.
-                LogManager.Add(new LogMessage(LogMessageType.EngineIndicateFatal, typeof(EngineInterface), string.Format("{0}", exception.Message)));
+                LogManager.Add(new LogMessage(LogMessageType.EngineIndicateFatal, typeof(EngineInterface), exception.Message));
                 Logger.LogError(exception.Message, exception);
                 hadErrorOrFatal = true;
             }
